@@ -2,6 +2,8 @@ using Authorization.Core.Models;
 using Authorization.Core.Proxy.Enums;
 using Authorization.Infrastructure.Exceptions;
 using Authorization.Infrastructure.Exceptions.Enums;
+using Authorization.Infrastructure.Integrations.FourGame.Http.Rest.V1.Endpoints;
+using Authorization.Infrastructure.Integrations.FourGame.Http.Rest.V2.Endpoints;
 using Http.Session.Toolkit.Options.Proxy;
 using Proxy.Diagnostics.Toolkit;
 using Proxy.Diagnostics.Toolkit.Enums;
@@ -150,22 +152,23 @@ namespace Authorization.Core.Proxy.Factories
             ProxyDiagnosticOptions proxyOptions,
             CancellationToken cancellationToken)
         {
-            // Both regional hosts must be reachable on port 443. For lang "eu" the checked hosts
-            // are launcherbff.eu.4game.com and webbff.eu.4game.ru.
-            string[] hosts =
+            // Both regional hosts must be reachable, at the host and port the clients use. For
+            // lang "eu" these are launcherbff.eu.4game.com and webbff.eu.4game.ru on port 443,
+            // unless FOURGAME_URL points them elsewhere.
+            Uri[] hosts =
             {
-                $"launcherbff.{lang}.4game.com",
-                $"webbff.{lang}.4game.ru"
+                LauncherBffEndpoints.BaseUri(lang),
+                WebBffEndpoints.BaseUri(lang)
             };
 
             // Hosts are checked in order and the first failure stops the loop, so later hosts are
             // not checked.
-            foreach (string host in hosts)
+            foreach (Uri host in hosts)
             {
                 ProxyDiagnosticResult result = await _proxyDiagnostic.CheckAsync(
                     proxyOptions,
-                    host,
-                    443,
+                    host.Host,
+                    host.Port,
                     cancellationToken);
 
                 if (!result.Success)

@@ -1,0 +1,8 @@
+namespace Authorization.Core.Authentication.Models
+{
+    internal enum AuthenticationResultType
+    {
+        Completed,
+        ContinuationRequired
+    }
+}

@@ -1,0 +1,8 @@
+namespace Authorization.Core.GameSession.Enums
+{
+    internal enum GameSessionResultType
+    {
+        Completed,
+        ContinuationRequired
+    }
+}

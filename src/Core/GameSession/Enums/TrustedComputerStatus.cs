@@ -1,0 +1,9 @@
+namespace Authorization.Core.GameSession.Enums
+{
+    internal enum TrustedComputerStatus
+    {
+        AlreadyTrusted,
+        Added,
+        GuardRequired
+    }
+}

@@ -1,0 +1,39 @@
+namespace Authorization.Infrastructure.Exceptions.Enums
+{
+    internal enum AuthorizationExceptionErrorCode
+    {
+        UnsupportedVersion,
+        InvalidServerResponse,
+        InvalidCredentials,
+        AuthorizationFailed,
+        InvalidGuardCode,
+        InvalidGuardData,
+        GuardSessionAlreadyActivated,
+        SignInFailed,
+        SignInConfirmationFailed,
+        OAuthAuthorizationFailed,
+        InvalidOAuthRedirect,
+        OAuthStateMismatch,
+        TokenAcquisitionFailed,
+        TokenRefreshFailed,
+        AuthenticationIncomplete,
+        InvalidTokenData,
+        GameSessionConnectionFailed,
+        GameSessionIncomplete,
+        MasterIdAcquisitionFailed,
+        TrustedComputerCheckFailed,
+        TrustedComputerCreationFailed,
+        InvalidTrustedComputerResponse,
+        GameAccountLoadFailed,
+        GameAccountCreationFailed,
+        AccountBanned,
+        InvalidBanResponse,
+        ServiceDataAcquisitionFailed,
+        InvalidLicenseResponse,
+        LicenseAcceptanceFailed,
+        UnexpectedGuardRequired,
+        GameTokenCreationFailed,
+        InvalidGameCredentials,
+        InternalError
+    }
+}
