@@ -13,7 +13,9 @@ namespace Authorization.Infrastructure.Storages
         private static readonly JsonSerializerOptions Options = new(JsonSerializerDefaults.Web);
 
         private static string FilePath => Path.Combine(
-            Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData),
+            Environment.GetFolderPath(
+                Environment.SpecialFolder.LocalApplicationData,
+                Environment.SpecialFolderOption.Create),
             "Authorization",
             "storage.json");
 
