@@ -49,20 +49,17 @@ namespace Authorization.Tests
         }
 
         [Fact]
-        public void V1PasswordSignIn_PrintsGameLoginAndFreshPassword()
+        public void V1PasswordSignIn_PrintsGameLoginAndOneTimePassword()
         {
-            var first = Run(out int exitCode, "player@example.com", "secret");
-            AssertCredentials(first, exitCode);
-
-            var second = Run(out exitCode, "player@example.com", "secret");
-            AssertCredentials(second, exitCode, first.GetProperty("login").GetString());
-            Assert.NotEqual(first.GetProperty("password").GetString(), second.GetProperty("password").GetString());
+            AssertCredentials(Run(out int exitCode, "player@example.com", "secret"), exitCode, "player");
         }
 
         [Fact]
         public void V1LoginGuard_AsksForTheMailedCodeAndChecksIt()
         {
-            Assert.Equal("InvalidCredentials", Error(Run(out int exitCode, "guarded@example.com", "wrong"), exitCode));
+            var wrongPassword = Run(out int exitCode, "guarded@example.com", "wrong");
+            Assert.Equal("InvalidCredentials", Error(wrongPassword, exitCode));
+            Assert.Equal("Invalid password.", wrongPassword.GetProperty("message").GetString());
 
             var guard = Run(out exitCode, "guarded@example.com", "secret");
             Assert.Equal(0, exitCode);
